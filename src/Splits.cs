@@ -201,6 +201,8 @@ namespace AutoSplitBuilder
         }
         public override bool ResolveCollection(Definition def, LiveSplit.Settings splitter = null)
         {
+            // A referenced library split's Setting decides whether this split is enabled.
+            ResolveName(def);
             ResolveEnabled(splitter);
 
             return base.ResolveCollection(def, splitter);

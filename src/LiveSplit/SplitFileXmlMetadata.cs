@@ -1,4 +1,3 @@
-using AutoSplitBuilder.UI;
 using System.Xml.Serialization;
 
 namespace AutoSplitBuilder.LiveSplit

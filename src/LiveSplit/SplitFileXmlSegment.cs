@@ -1,4 +1,3 @@
-using AutoSplitBuilder.UI;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 
