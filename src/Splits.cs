@@ -267,6 +267,10 @@ namespace AutoSplitBuilder
             // This solves such bugs, and ensures that the most inner section will produce
             // the correct results.
 
+            // A disabled section is not written, so none of its splits may end the outer one.
+            if (!IsEnabled)
+                return true;
+
             foreach (var split in Splits)
             {
                 split.BuildSubsplitsData(section);
@@ -333,15 +337,17 @@ namespace AutoSplitBuilder
                 }                    
             }
 
-            // Set after the children resolve, so a PreviousSection item inside this section still
-            // refers to the section before it.
-            def.LatestResolvedSection = this;
-
             // Enablement is resolved before the base call, so it uses this section's own
             // SettingKey, not one inherited afterwards.
             ResolveEnabled(splitter);
 
-            return base.ResolveCollection(def, splitter);
+            var moved = base.ResolveCollection(def, splitter);
+
+            // Set after the children and the base call resolve, so a PreviousSection item inside
+            // this section, or this section itself, still refers to the section before it.
+            def.LatestResolvedSection = this;
+
+            return moved;
         }
 
     }
@@ -364,6 +370,10 @@ namespace AutoSplitBuilder
         }
         public override bool BuildSubsplitsData(Section section)
         {
+            // A disabled group is not written, so none of its splits may end the section.
+            if (!IsEnabled)
+                return false;
+
             foreach (var split in Splits)
             {
                 split.BuildSubsplitsData(section);

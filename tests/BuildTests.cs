@@ -47,8 +47,9 @@ namespace AutoSplitBuilder.Tests
         <Split NextSection=""true"">Next</Split>
         <Section Section=""s"" />
         <Split PreviousSection=""true"">Previous</Split>
-        <Section><Name>U</Name><Splits><Group Group=""g"" /></Splits></Section>
+        <Section><Name>U</Name><Splits><Split>U</Split><Group Group=""g"" Setting=""bosses"" /></Splits></Section>
         <Section><Name>V</Name><Splits><Group Group=""g"" /></Splits></Section>
+        <Section PreviousSection=""true""><Name>W</Name><Splits><Split>W</Split></Splits></Section>
         <Split>End</Split>
       </Splits>
     </SplitFile>
@@ -65,9 +66,14 @@ namespace AutoSplitBuilder.Tests
             var first = File.ReadAllText(Path.Combine(folder, "rules.lss"));
             Definitions.BuildSplitFiles(definitions, dropped);
 
-            Assert.Equal(new[] { "First", "-A", "{S}B", "-Next", "-A", "-B", "{S}Previous", "{U}G", "{V}G", "End" }, SegmentNames(Path.Combine(folder, "rules.lss")));
+            Assert.Equal(new[] { "First", "-A", "{S}B", "-Next", "-A", "-B", "{S}Previous", "-U", "{U}G", "-G", "{V}W", "End" }, SegmentNames(Path.Combine(folder, "rules.lss")));
             Assert.Equal(first, File.ReadAllText(Path.Combine(folder, "rules.lss")));
             Assert.False(File.Exists(Path.Combine(folder, "skipped.lss")));
+
+            // With the layout, A and U's group are off: U's own split ends the section.
+            File.WriteAllText(Path.Combine(folder, "layout.lsl"), SettingsTests.Layout);
+            Definitions.BuildSplitFiles(definitions, Path.Combine(folder, "layout.lsl"));
+            Assert.Equal(new[] { "First", "{S}B", "-Next", "-B", "{S}Previous", "{U}U", "-G", "{V}W", "End" }, SegmentNames(Path.Combine(folder, "rules.lss")));
         }
     }
 }
