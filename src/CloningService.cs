@@ -12,23 +12,23 @@ namespace AutoSplitBuilder
             if (source == null)
                 return default;
 
-            var settings1 = new JsonSerializerSettings
+            var deserializeSettings = new JsonSerializerSettings
             {
                 ObjectCreationHandling = ObjectCreationHandling.Replace
             };
 
-            var settings2 = new JsonSerializerSettings
+            var serializeSettings = new JsonSerializerSettings
             {
                 ReferenceLoopHandling = ReferenceLoopHandling.Ignore
             };
 
             // Reference loops are skipped while serializing, so a back-reference such as a parent
             // link comes back null in the copy.
-            var serialized = JsonConvert.SerializeObject(source, settings2);
+            var serialized = JsonConvert.SerializeObject(source, serializeSettings);
 
             // Replace makes deserialization build fresh collections instead of appending to ones a
             // constructor already filled, which would double their items.
-            return JsonConvert.DeserializeObject<T>(serialized, settings1);
+            return JsonConvert.DeserializeObject<T>(serialized, deserializeSettings);
         }
 
         public static T Clone<T>(this T source)
@@ -46,8 +46,7 @@ namespace AutoSplitBuilder
                 // The writer must be disposed before rewinding so its buffered output has been
                 // flushed into the stream.
                 stream.Seek(0, SeekOrigin.Begin);
-                var result = (T)serializer.Deserialize(stream);
-                return result;
+                return (T)serializer.Deserialize(stream);
             }
         }
     }

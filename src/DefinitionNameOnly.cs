@@ -24,8 +24,7 @@ namespace AutoSplitBuilder
 
             using (var reader = new StringReader(xmlContent))
             {
-                var loaded = (DefinitionNameOnly)serializer.Deserialize(reader);
-                return loaded;
+                return (DefinitionNameOnly)serializer.Deserialize(reader);
             }
         }
 
