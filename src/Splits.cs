@@ -48,6 +48,8 @@ namespace AutoSplitBuilder
         public virtual string Name { get; set; }
 
 
+        // Never set. As an element member it keeps this type's XML content complex, so that
+        // XmlSerializer lets Section and Group add their Splits elements beside the XmlText Name.
         public object _dummy;
         public abstract bool BuildSubsplitsData();
         public abstract bool BuildSubsplitsData(Section section);
